@@ -91,6 +91,7 @@ public class Game : MonoBehaviour {
                 })
                 .AddTo(this);
         }
+        COIN.SubscribeToText(coinText).AddTo(this);
         Preferences.soundEnabled
             .Subscribe(b =>
             {
@@ -120,7 +121,7 @@ public class Game : MonoBehaviour {
             rxPopup.init(3,0);
             rxPopup.getResult
                 .Take(1)
-                .Select(r => r==UnityEngine.Advertisements.ShowResult.Finished)
+                .Where(r => r==UnityEngine.Advertisements.ShowResult.Finished)
                 .Subscribe(_ =>
                 {
                     rxPopup.gameObject.SetActive(false);
@@ -241,7 +242,7 @@ public class Game : MonoBehaviour {
         rxPopup.init(0,0);
         rxPopup.getResult
             .Take(1)
-            .Select(r => r==UnityEngine.Advertisements.ShowResult.Finished)
+            .Where(r => r==UnityEngine.Advertisements.ShowResult.Finished)
             .Subscribe(_ =>
             {
                 // Adds db.coinForAds (30 by default) and saves the coins at once, so the reward is

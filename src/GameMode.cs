@@ -146,6 +146,7 @@ public class GameMode : MonoBehaviour
     void rx()
     {
         Preferences.cameraEnabled.Subscribe(webCam.gameObject.SetActive).AddTo(dis);
+        game.COIN.SubscribeToText(coinText).AddTo(dis);
         for (int i = 0; i < fruitPadItemBtnL.Count; i++)
         {
             int ii = i;

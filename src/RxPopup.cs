@@ -55,6 +55,14 @@ public class RxPopup : MonoBehaviour {
 
 	}
 
+	public void OnOkPopupButton() {
+		VSound.Tap ();
+		isPressedOkBtn.Value = true;
+		if (typePopup != 2) {  // 0, 1, 3 — за просмотр рекламы
+			Advertisement.Show ("rewardedVideo", new ShowOptions { resultCallback = r => getResult.OnNext (r) });
+		}
+	}
+
 	public void OnClosePopupButton() {
 		VSound.Tap ();
 		getResult.OnNext (ShowResult.Skipped);
