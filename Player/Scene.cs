@@ -142,6 +142,7 @@ public static class Scene
         anim.Open = Art("eyes_open");
         anim.Close = Art("eyes_closed");
         anim.Eyes = Img(anim.gameObject, "Eyes");
+        anim.Eyes.sprite = anim.Open;
         anim.Hand = (RectTransform)Img(anim.gameObject, "Hand").transform;
         anim.Sun = (RectTransform)Img(anim.gameObject, "Sun").transform;
         for (int i = 0; i < 2; i++) Img(m, "LED" + i).gameObject.AddComponent<LEDanimation>();
