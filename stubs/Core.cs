@@ -16,8 +16,6 @@ namespace UnityEngine
         public static float fixedTime => time;
         public static float unscaledTime => time;
         public static float unscaledDeltaTime => deltaTime;
-        public static float realtimeSinceStartup => time;
-        public static float timeScale = 1;
     }
 
     public enum KeyCode { None, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119 }
@@ -53,7 +51,6 @@ namespace UnityEngine
     }
 
     public enum SystemLanguage { Chinese, English, French, German, Italian, Japanese, Russian, Spanish, Ukrainian, Unknown }
-    public enum RuntimePlatform { Android }
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Application
@@ -84,7 +81,6 @@ namespace UnityEngine
         }
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
         public static void Quit() { Debug.Log("Application.Quit"); Engine.quit = true; }
     }
@@ -112,14 +108,11 @@ namespace UnityEngine
     public static class Screen
     {
         public static int sleepTimeout = SleepTimeout.SystemSetting;
-        public static int width => 1080;
-        public static int height => 1920;
     }
 
     public static class Random
     {
         static System.Random rng = new System.Random();
-        public static void InitState(int seed) => rng = new System.Random(seed);
         public static float value => (float)rng.NextDouble();
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);

@@ -184,7 +184,7 @@ namespace UnityEngine
             Vector2 point = rt.TransformPoint((Vector3)(rt.rect.center + offset));
             foreach (var f in go.GetComponents<ICanvasRaycastFilter>())
                 if (!(f is Behaviour b && !b.isActiveAndEnabled) && !f.IsRaycastLocationValid(point, null)) return false;
-            var data = new PointerEventData(null) { position = point, pointerPress = go };
+            var data = new PointerEventData(null) { position = point };
             for (var t = go.transform; t != null; t = t.parent)
             {
                 var handlers = t.gameObject.components.OfType<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();

@@ -67,7 +67,6 @@ namespace UnityEngine
             x = ((x % width) + width) % width; y = ((y % height) + height) % height;
             return pixels[y * width + x];
         }
-        public Color[] GetPixels() { Check(); return (Color[])pixels.Clone(); }
         public void SetPixels(Color[] colors) { Check(); Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
         // There is no renderer: the screen is blank black.
         public void ReadPixels(Rect source, int destX, int destY)
@@ -126,7 +125,7 @@ namespace UnityEngine
         public float aspect = 9f / 16f, orthographicSize = 5;
     }
     public class MeshFilter : Component { }
-    public class Renderer : Component { public bool enabled = true; }
+    public class Renderer : Component { }
     public class MeshRenderer : Renderer { }
     public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
     public class Rigidbody2D : Component { }

@@ -76,7 +76,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true, building;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -140,7 +139,6 @@ namespace UnityEngine
         public static GameObject Find(string name) => Engine.objects.OfType<GameObject>().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.OfType<GameObject>().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        public bool CompareTag(string t) => tag == t;
     }
 
     public class Component : Object
@@ -153,8 +151,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
-        public bool CompareTag(string t) => tag == t;
     }
 
     public class Behaviour : Component
@@ -186,15 +182,12 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout;
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => Engine.coroutines.RemoveAll(c => c.routine == routine);
         public void StopCoroutine(Coroutine routine) => Engine.coroutines.Remove(routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
-        public static void print(object message) => Debug.Log(message);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -214,8 +207,6 @@ namespace UnityEngine
         }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-        public Transform root => _parent == null ? this : _parent.root;
 
         public Quaternion localRotation { get => Quaternion.Euler(localEulerAngles); set => localEulerAngles = value.eulerAngles; }
         public Quaternion rotation
@@ -223,7 +214,6 @@ namespace UnityEngine
             get => _parent == null ? localRotation : _parent.rotation * localRotation;
             set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
         public Vector3 position
         {
@@ -243,7 +233,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = value; }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -268,7 +257,6 @@ namespace UnityEngine
     public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
     public sealed class MultilineAttribute : PropertyAttribute { }
     public sealed class DisallowMultipleComponent : Attribute { }
     public abstract class PropertyAttribute : Attribute { }

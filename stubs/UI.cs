@@ -21,7 +21,6 @@ namespace UnityEngine.Events
         protected readonly List<TAction> calls = new List<TAction>();
         public void AddListener(TAction call) => calls.Add(call);
         public void RemoveListener(TAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
     }
     public class UnityEvent : UnityEventBase<UnityAction> { public void Invoke() { foreach (var c in calls.ToArray()) c(); } }
     public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>> { public void Invoke(T0 a) { foreach (var c in calls.ToArray()) c(a); } }
@@ -39,7 +38,6 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position;
-        public GameObject pointerPress;
     }
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
@@ -67,7 +65,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
     }
     public abstract class MaskableGraphic : Graphic { }
     public class Image : MaskableGraphic
@@ -113,8 +110,6 @@ namespace UnityEngine.UI
 
     public class AspectRatioFitter : UIBehaviour
     {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
-        public AspectMode aspectMode;
         public float aspectRatio = 1;
     }
 }
@@ -125,7 +120,7 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
+        public bool interactable = true;
     }
     public interface ICanvasRaycastFilter { bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera); }
 

@@ -41,7 +41,8 @@ public class HelperTests : SceneTest
         var pad = IxbeVel.findChildObj(N("Canvas").transform, "FruitPad").transform;
         IxbeVel.destroyAllChild(pad, "Fruit1");
         Engine.Frame();
-        Assert.Equal("Fruit1", Assert.Single(pad.Cast<Transform>()).name);
+        Assert.Equal(1, pad.childCount);
+        Assert.Equal("Fruit1", pad.GetChild(0).name);
         IxbeVel.destroyAllChild(pad);
         Engine.Frame();
         Assert.Equal(0, pad.childCount);
