@@ -66,8 +66,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.deltaTime = Step;
-            Time.time += Step;
-            Time.frameCount++;
+            Time.time = ++Time.frameCount * Step;
             Starts();
             Send("FixedUpdate");
             Resume(w => w is WaitForFixedUpdate);
