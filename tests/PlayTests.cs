@@ -118,8 +118,8 @@ public class PlayTests : SceneTest
         Tap("btnAddSyrop");
         var red = N("Syrop0").GetComponent<Syrop>().color;
         Assert.True(Engine.Down(N("Syrop0")));
-        Engine.Run(1);
-        Assert.True(Liquid.lpManager.ParticleSystems[0].Particles.Count(p => p.color == red) >= 30);
+        Engine.Run(0.5f);
+        Assert.True(Liquid.lpManager.ParticleSystems[0].Particles.Count(p => p.color == red) >= 15);
         Assert.True(GameObject.FindGameObjectWithTag("SyropIn").GetComponent<AudioSource>().isPlaying);
         Engine.Up(N("Syrop0"));
         Engine.Frame();
