@@ -146,7 +146,8 @@ public static class Scene
         anim.Hand = (RectTransform)Img(anim.gameObject, "Hand").transform;
         anim.Sun = (RectTransform)Img(anim.gameObject, "Sun").transform;
         for (int i = 0; i < 2; i++) Img(m, "LED" + i).gameObject.AddComponent<LEDanimation>();
-        var glare = Make("Glare", m).AddComponent<Glare>();
+        // Glares rise over every screen: were they hidden with one, their end would kill every tween.
+        var glare = Make("Glare", canvas).AddComponent<Glare>();
         glare.canvas = canvas.GetComponent<Canvas>();
         glare.interval = 1000;
         glare.colorMin = 200; glare.colorMax = 255; glare.alphaMin = 100; glare.alphaMax = 200;

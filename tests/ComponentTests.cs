@@ -24,6 +24,13 @@ public class ComponentTests : SceneTest
         Assert.Equal(new HashSet<string> { "eyes_open", "eyes_closed" }, sprites);
         Assert.True(N("Sun").transform.localEulerAngles.z < sunStart - 100);
         Assert.True(handMoved && glareRose);
+        var sun = N("Sun").transform;
+        Tap("btnPlay", 0.4f);
+        var paused = sun.localEulerAngles.z;
+        Engine.Run(1);
+        Assert.Equal(paused, sun.localEulerAngles.z);
+        Tap("btnBack2", 0.5f);
+        Assert.True(sun.localEulerAngles.z < paused);
         var low = ledAlpha.IndexOf(ledAlpha.Min());
         Assert.True(ledAlpha.Min() < 0.3f && ledAlpha.Skip(low).Max() > 0.95f);
     }
