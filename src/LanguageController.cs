@@ -1,6 +1,6 @@
 /*
  * Строки интерфейса по ключу: на русском, когда язык системы русский (как выбирают RxPopup и
- * LocalizeText), иначе на английском. Ключ без строки возвращается как есть.
+ * LocalizeText), иначе на английском.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -20,8 +20,6 @@ public static class LanguageController {
     };
 
     public static string GetString (string key) {
-        var strings=Application.systemLanguage==SystemLanguage.Russian ? ru : en;
-        string value;
-        return strings.TryGetValue(key,out value) ? value : key;
+        return (Application.systemLanguage==SystemLanguage.Russian ? ru : en)[key];
     }
 }

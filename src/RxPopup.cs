@@ -57,8 +57,9 @@ public class RxPopup : MonoBehaviour {
 
 	public void OnOkPopupButton() {
 		VSound.Tap ();
-		isPressedOkBtn.Value = true;
-		if (typePopup != 2) {  // 0, 1, 3 — за просмотр рекламы
+		if (typePopup == 2) {  // покупка за монеты
+			isPressedOkBtn.Value = true;
+		} else {  // 0, 1, 3 — за просмотр рекламы
 			Advertisement.Show ("rewardedVideo", new ShowOptions { resultCallback = r => getResult.OnNext (r) });
 		}
 	}

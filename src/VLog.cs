@@ -103,7 +103,7 @@ public class VLog : MonoBehaviour
 
         if (myLog.Length > 5000)
         {
-            myLog = myLog.Substring(0, 4000);
+            myLog = myLog.Substring(myLog.Length - 4000);
         }
 
         text.text = myLog;

@@ -106,7 +106,7 @@ namespace UnityEngine
             o.destroyed = true;
         }
 
-        /// <summary>Destroys every object and clears time, input, taps and prefs: a fresh start.</summary>
+        /// <summary>Destroys every object and resets time, the accelerometer and the prefs cache: a fresh start.</summary>
         public static void Unload()
         {
             foreach (var g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);

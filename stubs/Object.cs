@@ -68,7 +68,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.objects.OfType<GameObject>().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
+            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
     }
 
     public class GameObject : Object
@@ -136,9 +136,9 @@ namespace UnityEngine
             return components.OfType<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>(includeInactive))).ToArray();
         }
 
-        public static GameObject Find(string name) => Engine.objects.OfType<GameObject>().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
+        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.OfType<GameObject>().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
     public class Component : Object

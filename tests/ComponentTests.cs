@@ -46,6 +46,10 @@ public class ComponentTests : SceneTest
         Debug.LogWarning("careful");
         var text = N("LogText").GetComponent<Text>();
         Assert.EndsWith("\n<color=#FF3333>broken</color>\n<color=#FFFF88>careful</color>", text.text);
+        for (int i = 0; i < 60; i++) Debug.Log(new string('x', 99));
+        Debug.LogError("latest");
+        Assert.EndsWith("\n<color=#FF3333>latest</color>", text.text);
+        Assert.Equal(4000, text.text.Length);
         Engine.Run(1);
         Assert.InRange(int.Parse(N("Fps").GetComponent<Text>().text), 45, 55);
         N("LogSize").GetComponent<Slider>().value = 1;

@@ -109,6 +109,10 @@ public class PlayTests : SceneTest
         Assert.All(saved.drinkLockList, d => Assert.Equal(new[] { 3 }, d.lockFruitId));
         Tap("Fruit2");
         Assert.Equal(1, Fruits.childCount);
+        Tap("btnAddSyrop", 0.1f);
+        Tap("Syrop1");
+        Tap("Yes");
+        Assert.Equal(10, Coins);
     }
 
     [Fact]
