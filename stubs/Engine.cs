@@ -106,7 +106,7 @@ namespace UnityEngine
             o.destroyed = true;
         }
 
-        /// <summary>Destroys every object and resets time, the accelerometer and the prefs cache: a fresh start.</summary>
+        /// <summary>Destroys every object and resets time, the accelerometer, the prefs cache and granted permissions: a fresh start.</summary>
         public static void Unload()
         {
             foreach (var g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
@@ -114,6 +114,7 @@ namespace UnityEngine
             Time.time = Time.frameCount = 0;
             Input.acceleration = Vector3.zero;
             PlayerPrefs.Reload();
+            UniAndroidPermission.Forget();
             quit = false;
         }
 

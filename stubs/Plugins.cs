@@ -40,6 +40,7 @@ public enum AndroidPermission { CAMERA, RECORD_AUDIO, WRITE_EXTERNAL_STORAGE }
 public static class UniAndroidPermission
 {
     static readonly HashSet<AndroidPermission> granted = new HashSet<AndroidPermission>();
+    internal static void Forget() => granted.Clear();
     public static bool IsPermitted(AndroidPermission permission) => granted.Contains(permission);
     public static void RequestPremission(AndroidPermission permission, Action onAllow = null, Action onDeny = null)
     {

@@ -45,7 +45,7 @@ public class DeviceTests : SceneTest
         var cam = C<WebCamera>();
         var image = cam.GetComponent<RawImage>();
         var feed = Assert.IsType<WebCamTexture>(image.texture);
-        Assert.True(UniAndroidPermission.IsPermitted(AndroidPermission.CAMERA));
+        Assert.Contains("[Permission] CAMERA granted", output.ToString());
         Assert.True(feed.isPlaying);
         Assert.Equal(Color.white, image.color);
         Assert.Equal(new Vector3(0, 0, -90), cam.transform.localEulerAngles);
