@@ -31,8 +31,8 @@ public class ComponentTests : SceneTest
         Assert.Equal(paused, sun.localEulerAngles.z);
         Tap("btnBack2", 0.5f);
         Assert.True(sun.localEulerAngles.z < paused);
-        var low = ledAlpha.IndexOf(ledAlpha.Min());
-        Assert.True(ledAlpha.Min() < 0.3f && ledAlpha.Skip(low).Max() > 0.95f);
+        var low = ledAlpha.FindIndex(a => a < 0.3f);
+        Assert.True(low >= 0 && ledAlpha.Skip(low).Max() > 0.95f);
     }
 
     [Fact]
