@@ -18,7 +18,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime => deltaTime;
     }
 
-    public enum KeyCode { None, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119 }
+    public enum KeyCode { None, Escape = 27, A = 97, D = 100, S = 115, W = 119 }
 
     public static class Input
     {

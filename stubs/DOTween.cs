@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, InQuart, OutQuart, OutQuad }
+    public enum Ease { Linear, InQuart, OutQuart, OutQuad }
     public enum LoopType { Restart }
     public enum RotateMode { Fast, FastBeyond360 }
 

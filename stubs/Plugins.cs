@@ -35,7 +35,7 @@ public class UnityAndroidExtras
     public void alert(string text, string ok, string cancel) => Console.WriteLine("[alert] " + text + " [" + cancel + "] [" + ok + "]");
 }
 
-public enum AndroidPermission { CAMERA, RECORD_AUDIO, WRITE_EXTERNAL_STORAGE }
+public enum AndroidPermission { CAMERA }
 
 public static class UniAndroidPermission
 {
