@@ -38,7 +38,7 @@ static class Program
             case "up": Engine.Up(target); break;
             case "key": Input.Press(Enum.Parse<KeyCode>(a[1], true)); break;
             case "tilt": Input.acceleration = new Vector3(F(a[1]), F(a[2]), F(a[3])); break;
-            case "slide": if (target) target.GetComponent<Slider>().value = F(a[2]); break;
+            case "slide": if (target && target.GetComponent<Slider>() is Slider slider) slider.value = F(a[2]); break;
             case "wait": Engine.Run(F(a[1])); break;
             case "show": Console.Write(TextRenderer.Render()); break;
             default: Console.WriteLine("unknown command " + a[0]); break;
