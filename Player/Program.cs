@@ -27,7 +27,7 @@ static class Program
 
     static void Run(string[] a)
     {
-        var target = a.Length > 1 ? Engine.Named(a[1]) : null;
+        var target = a.Length > 1 ? GameObject.Find(a[1]) : null;
         if (a[0] is "tap" or "down" or "up" or "slide" && target == null) Console.WriteLine("no active object named " + a[1]);
         switch (a[0])
         {

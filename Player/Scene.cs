@@ -33,7 +33,7 @@ public static class Scene
         if (onClick != null) b.onClick.AddListener(onClick);
         return b;
     }
-    static GameObject Locked(Button b, string lockName = "lock") { Img(b.gameObject, lockName); return b.gameObject; }
+    static void Locked(Button b) => Img(b.gameObject, "lock");
     static AudioSource Sound(GameObject parent, string name, string tag = "Untagged")
     {
         var a = Add<AudioSource>(parent, name);
@@ -161,7 +161,7 @@ public static class Scene
         Btn(c, "btnShowAds", game.btnShowAds);
         game.coinText = Txt(c, "ChooseCoins", "0");
         foreach (var drink in db.drinks) game.btnChooseL.Add(Btn(c, drink.name));
-        game.btnChooseL.ForEach(b => Locked(b));
+        game.btnChooseL.ForEach(Locked);
 
         // Game
         var gameScreen = game.gameCanvasGroup = Screen(canvas, "Game", false);
@@ -190,7 +190,7 @@ public static class Scene
         mode.addSyropSpriteL = new List<Sprite> { Art("syrop_closed"), Art("syrop_open") };
         mode.fruitsPadRect = (RectTransform)Make("FruitPad", g, 0, -600, 405, 150).transform;
         for (int i = 0; i < db.fruit.Count; i++) mode.fruitPadItemBtnL.Add(Btn(mode.fruitsPadRect.gameObject, "Fruit" + i));
-        mode.fruitPadItemBtnL.ForEach(b => Locked(b));
+        mode.fruitPadItemBtnL.ForEach(Locked);
         mode.syropPadRect = (RectTransform)Make("SyropPad", g, 0, -600, 405, 150).transform;
         var syropColors = new[] { new Color(1, 0, 0), new Color(0, 0.4f, 1), new Color(1, 0.8f, 0) };
         for (int i = 0; i < syropColors.Length; i++)

@@ -56,10 +56,11 @@ namespace UnityEngine
             }
         }
 
-        static IEnumerable<Behaviour> Live() => objects.ToArray().Where(g => g.activeInHierarchy)
-            .SelectMany(g => g.components.ToArray()).OfType<Behaviour>().Where(b => b.enabled && b.awoken && b);
+        // Checked as each is reached, so what an earlier script turned off this phase is passed over.
+        static IEnumerable<Behaviour> Live() => objects.ToArray().SelectMany(g => g.components.ToArray())
+            .OfType<Behaviour>().Where(b => b.awoken && b.isActiveAndEnabled && b);
 
-        static void Send(string message) { foreach (var b in Live()) if (b.gameObject.activeInHierarchy && b.enabled) b.Send(message); }
+        static void Send(string message) { foreach (var b in Live()) b.Send(message); }
         static void Starts() { foreach (var b in Live()) if (!b.started) { b.started = true; b.Send("Start"); } }
 
         /// <summary>Runs one frame of Step seconds.</summary>
@@ -161,9 +162,6 @@ namespace UnityEngine
         }
 
         // ---- host input ----
-
-        /// <summary>The active object of that name, or null.</summary>
-        public static GameObject Named(string name) => GameObject.Find(name);
 
         /// <summary>Taps an object: pointer down, up and click, at a point offset from its rect's centre,
         /// unless an ICanvasRaycastFilter on it refuses that screen point. False when refused.</summary>

@@ -107,7 +107,7 @@ namespace UnityEngine
             foreach (var c in components.ToArray())
             {
                 if (!(c is Behaviour b)) continue;
-                if (on) { b.Wake(); if (b.enabled && b.gameObject.activeInHierarchy) b.SetOn(true); }
+                if (on) b.Enable();
                 else { b.SetOn(false); Engine.StopCoroutines(b); }
             }
             foreach (var child in transform.children.ToArray()) if (child.gameObject.active) child.gameObject.Activate(on);
@@ -123,7 +123,7 @@ namespace UnityEngine
             c.gameObject = this;
             Engine.InitSerialized(c, 0);
             components.Add(c);
-            if (c is Behaviour b && activeInHierarchy) { b.Wake(); if (b.enabled && activeInHierarchy) b.SetOn(true); }
+            if (c is Behaviour b && activeInHierarchy) b.Enable();
             return c;
         }
 
@@ -170,7 +170,12 @@ namespace UnityEngine
         public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
 
         internal void SetOn(bool value) { if (on != value) { on = value; Send(value ? "OnEnable" : "OnDisable"); } }
-        internal void Wake() { if (!awoken) { awoken = true; Send("Awake"); } }
+        // Awake once, then OnEnable if Awake left it active and enabled.
+        internal void Enable()
+        {
+            if (!awoken) { awoken = true; Send("Awake"); }
+            if (isActiveAndEnabled) SetOn(true);
+        }
         internal void Send(string message)
         {
             var m = Engine.Message(GetType(), message);

@@ -24,7 +24,7 @@ public abstract class SceneTest : IDisposable
 
     protected static void Load() { Scene.Load(); Engine.Frame(); }
     protected static void Restart() { Engine.Unload(); Load(); }
-    protected static GameObject N(string name) => Engine.Named(name);
+    protected static GameObject N(string name) => GameObject.Find(name);
     protected static T C<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
     protected static void Tap(string name, float seconds = 0)
     {
