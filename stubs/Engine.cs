@@ -1,11 +1,15 @@
 // Stand-in for the Unity player loop. Engine is NOT Unity API: it is the host's handle on the stand-in,
 // running one frame of a fixed step (Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame,
-// destroys), delivering key presses and taps, and unloading everything between tests.
+// destroys), delivering key presses and taps, and unloading everything between tests. As in Unity, frames run
+// in real time: a frame never takes Time.time ahead of the wall clock (UniRx's time operators read that clock),
+// so a second of game time takes a second.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -17,6 +21,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly Stopwatch clock = Stopwatch.StartNew();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
         internal static MethodInfo Message(Type t, string name)
@@ -63,11 +68,13 @@ namespace UnityEngine
         static void Send(string message) { foreach (var b in Live()) b.Send(message); }
         static void Starts() { foreach (var b in Live()) if (!b.started) { b.started = true; b.Send("Start"); } }
 
-        /// <summary>Runs one frame of Step seconds.</summary>
+        /// <summary>Runs one frame of Step seconds, waiting first while Time.time would be ahead of the wall clock.</summary>
         public static void Frame()
         {
             Time.deltaTime = Step;
             Time.time = ++Time.frameCount * Step;
+            var ahead = Time.time - clock.Elapsed.TotalSeconds;
+            if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
             Starts();
             Send("FixedUpdate");
             Resume(w => w is WaitForFixedUpdate);
@@ -113,6 +120,7 @@ namespace UnityEngine
             foreach (var g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
             objects.Clear(); coroutines.Clear(); destroyQueue.Clear();
             Time.time = Time.frameCount = 0;
+            clock.Restart();
             Input.acceleration = Vector3.zero;
             PlayerPrefs.Reload();
             UniAndroidPermission.Forget();

@@ -9,19 +9,20 @@ public class ComponentTests : SceneTest
     [Fact]
     public void IdleAnimationsRun()
     {
-        var sprites = new HashSet<string>();
+        var eyes = new List<string>();
         var ledAlpha = new List<float>();
         float sunStart = N("Sun").transform.localEulerAngles.z;
         bool handMoved = false, glareRose = false;
         for (int i = 0; i < 300; i++)
         {
             Engine.Frame();
-            sprites.Add(N("Eyes").GetComponent<Image>().sprite.name);
+            eyes.Add(N("Eyes").GetComponent<Image>().sprite.name);
             ledAlpha.Add(N("LED0").GetComponent<Image>().color.a);
             handMoved |= N("Hand").transform.localEulerAngles.z != 0;
             glareRose |= Enumerable.Range(0, 3).Any(g => N("Glare" + g) && N("Glare" + g).transform.localPosition.y > -960);
         }
-        Assert.Equal(new HashSet<string> { "eyes_open", "eyes_closed" }, sprites);
+        var closed = eyes.IndexOf("eyes_closed");
+        Assert.True(closed >= 0 && eyes.Skip(closed).Contains("eyes_open"));
         Assert.True(N("Sun").transform.localEulerAngles.z < sunStart - 100);
         Assert.True(handMoved && glareRose);
         var sun = N("Sun").transform;
