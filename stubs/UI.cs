@@ -133,13 +133,17 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Not Unity API: prints the active UI a player would see, one line an object, indented by depth.</summary>
+    /// <summary>Not Unity API: prints the active UI a player would see, one line an object, indented by depth,
+    /// with the liquid's particles by colour; then the sounds playing.</summary>
     public static class TextRenderer
     {
         public static string Render()
         {
             var sb = new StringBuilder();
             foreach (var g in Engine.objects.Where(o => o.transform.parent == null && o.activeInHierarchy).ToArray()) Line(g, 0, sb);
+            var playing = Engine.objects.SelectMany(o => o.GetComponents<AudioSource>()).Where(a => a.isActiveAndEnabled && a.isPlaying)
+                .Select(a => a.name + (a.mute ? " (muted)" : "")).ToArray();
+            if (playing.Length > 0) sb.AppendLine("playing: " + string.Join(", ", playing));
             return sb.ToString();
         }
 
@@ -155,9 +159,11 @@ namespace UnityEngine
                 if (gr is Image i) parts.Add("image " + (i.sprite ? i.sprite.name : "none"));
                 if (gr is RawImage r) parts.Add("raw " + (r.texture ? r.texture.name : "none"));
                 parts.Add(gr.color.ToString());
+                if (gr is Text sized && sized.fontSize != 14) parts.Add("size " + sized.fontSize);
             }
             var system = g.GetComponent<LPParticleSystem>();
-            if (system) parts.Add(system.Particles.Count + " particles");
+            if (system) parts.Add(system.Particles.Count + " particles" + string.Concat(system.Particles.GroupBy(p => p.color.ToString())
+                .OrderByDescending(c => c.Count()).Select((c, i) => (i == 0 ? ": " : ", ") + c.Count() + " " + c.Key)));
             if (g.GetComponent<LPBody>()) parts.Add("at " + g.transform.position);
             var rot = g.transform.localEulerAngles;
             if (rot != Vector3.zero) parts.Add("rotation " + rot);
