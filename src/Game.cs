@@ -289,7 +289,7 @@ public class Game : MonoBehaviour {
 
     private void Update () {
         if (Input.GetKeyDown(KeyCode.Escape)) {
-            if (menuCanvasGroup.gameObject.activeSelf) {
+            if (menuCanvasGroup.gameObject.activeSelf&&menuCanvasGroup.alpha==1) {
                 Application.Quit();
             }
             // A screen counts only when its alpha is 1, so Escape is ignored while a fade runs.

@@ -312,7 +312,7 @@ public class GameMode : MonoBehaviour
                 }
             }).AddTo(dis);
         }).AddTo(dis);
-        var disSound = new CompositeDisposable();
+        var disSound = new CompositeDisposable().AddTo(dis).AddTo(obj);
         var oldPosition = obj.transform.position;
         Observable.Timer(TimeSpan.FromSeconds(0.3f)).Subscribe(__ =>
         {

@@ -38,8 +38,8 @@ public class Glare : MonoBehaviour {
 		this.OnEnableAsObservable()
 			.StartWith(Unit.Default)
 			.SelectMany(_ => Observable.Interval(System.TimeSpan.FromMilliseconds(interval))
-				.DoOnCompleted(() => { DOTween.KillAll(false); })
-				.TakeUntilDisable(this))
+				.TakeUntilDisable(this)
+				.DoOnCompleted(() => { DOTween.KillAll(false); }))
 			.SelectMany(_ => Observable.Timer(System.TimeSpan.FromMilliseconds(Random.Range(0, 4000))))
 			.SelectMany(_ => glares.Where(rt => !rt.activeSelf).Take(1))
 			.Subscribe(go => {
@@ -47,7 +47,7 @@ public class Glare : MonoBehaviour {
 				var rt = go.GetComponent<RectTransform>();
 				var image = go.GetComponent<Image>();
 				int s = Random.Range(sizeMin, sizeMax);
-				float duration = durationMin + ((durationMax - durationMin) * s / (sizeMax - sizeMin));
+				float duration = durationMin + ((durationMax - durationMin) * (s - sizeMin) / (sizeMax - sizeMin));
 				rt.sizeDelta = new Vector2(s, s);
 				rt.localPosition = new Vector2(Random.Range(-size.x/2, size.x/2), -size.y/2 - (s/2));
 				image.color = new Color32((byte)Random.Range(colorMin, colorMax), (byte)Random.Range(colorMin, colorMax), (byte)Random.Range(colorMin, colorMax), (byte)Random.Range(alphaMin, alphaMax));

@@ -25,7 +25,7 @@ public class Share : MonoBehaviour {
 		AndroidJavaClass intentClass = new AndroidJavaClass ("android.content.Intent");
 		AndroidJavaObject intentObject = new AndroidJavaObject ("android.content.Intent");
 		intentObject.Call<AndroidJavaObject> ("setAction", intentClass.GetStatic<string> ("ACTION_SEND"));
-		intentObject.Call<AndroidJavaObject> ("setType", "image/*");
+		intentObject.Call<AndroidJavaObject> ("setType", "text/plain");
 		intentObject.Call<AndroidJavaObject> ("putExtra", intentClass.GetStatic<string> ("EXTRA_TEXT"), text);
 
 		AndroidJavaClass unity = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
@@ -39,6 +39,7 @@ public class Share : MonoBehaviour {
 		byte[] bytes = texture.EncodeToPNG();
 		string path = Application.persistentDataPath + "/" + filename + ".png";
 		File.WriteAllBytes(path, bytes);
+		Destroy (texture);
 
 		AndroidJavaClass intentClass = new AndroidJavaClass ("android.content.Intent");
 		AndroidJavaObject intentObject = new AndroidJavaObject ("android.content.Intent");
@@ -68,6 +69,7 @@ public class Share : MonoBehaviour {
 		byte[] bytes = texture.EncodeToPNG();
 
 		SaveImageToGallery (texture,filename,path);
+		Destroy (texture);
 		GetComponent<AndroidExtras> ().showToast (LanguageController.GetString ("saved"));
 	}
 

@@ -41,7 +41,7 @@ public class VLog : MonoBehaviour
                     canvasGroup.alpha = 1;
                     canvasGroup.interactable = true;
                 }
-            });
+            }).AddTo(dis);
 
             slider.OnValueChangedAsObservable().Subscribe(x =>
             {
@@ -72,7 +72,7 @@ public class VLog : MonoBehaviour
                     dt -= 1.0 / updateRate;
                 }
                 fpsText.text = fps.ToString("###");
-            }).AddTo(this);
+            }).AddTo(dis);
         }
     }
 

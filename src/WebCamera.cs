@@ -41,6 +41,7 @@ public class WebCamera : MonoBehaviour {
     /// access is granted or the component is disabled.
     /// </summary>
     CompositeDisposable disCam;
+    Coroutine wt;
 
 
     private void Awake() {
@@ -150,7 +151,7 @@ public class WebCamera : MonoBehaviour {
     void OnEnable() {
 
         disCam = new CompositeDisposable();
-        StartCoroutine(Wt());
+        wt = StartCoroutine(Wt());
 
     }
     IEnumerator Wt() {
@@ -167,7 +168,7 @@ public class WebCamera : MonoBehaviour {
     void OnDisable() {
         disCam.Clear();
 
-        StopCoroutine(Wt());
+        StopCoroutine(wt);
 
         try {
             if (cameraTexture != null) {

@@ -117,7 +117,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and resets time, the accelerometer, the prefs cache and granted permissions: a fresh start.</summary>
         public static void Unload()
         {
-            foreach (var g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
+            foreach (var g in objects.ToArray()) if (!g.destroyed && g.transform.parent == null) DestroyNow(g);
             objects.Clear(); coroutines.Clear(); destroyQueue.Clear();
             Time.time = Time.frameCount = 0;
             clock.Restart();

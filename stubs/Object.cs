@@ -88,7 +88,8 @@ namespace UnityEngine
         }
 
         public GameObject gameObject => this;
-        public Transform transform => (Transform)components[0];
+        // As in Unity, a destroyed object's transform is no longer there.
+        public Transform transform => destroyed ? throw new MissingReferenceException("The object of type 'GameObject' has been destroyed") : (Transform)components[0];
         public bool activeSelf => active;
         public bool activeInHierarchy => !destroyed && active && !building && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 

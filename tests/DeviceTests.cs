@@ -75,6 +75,9 @@ public class DeviceTests : SceneTest
         Assert.Contains("File exist : True", log);
         Assert.Contains("putExtra(null, \"I play in the app Drink #\")", log);
         Assert.Contains("createChooser", log);
+        C<Share>().OnShareSimpleText("Drink");
+        Engine.Frame();
+        Assert.Contains("setType(\"text/plain\")", output.ToString());
         Tap("btnSaveImage", 0.1f);
         Assert.Contains("insertImage", output.ToString());
         Assert.Contains("[toast] Image saved", output.ToString());

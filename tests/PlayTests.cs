@@ -153,6 +153,7 @@ public class PlayTests : SceneTest
         Tap("Fruit0");
         Tap("Fruit1");
         Tap("btnBack", 0.4f);
+        Assert.DoesNotContain("MissingReferenceException", output.ToString());
         Assert.Equal(0, Fruits.childCount);
         Assert.False(Mode.isFruitPad.Value || Mode.isSyropPad.Value);
         Assert.False(N("Liquid"));
