@@ -180,18 +180,18 @@ public class GameMode : MonoBehaviour
                 Out.Play();
             }
         }).AddTo(dis);
-        var __oldValue = 0;
+        var oldParticleCount = 0;
         Observable.EveryUpdate().Buffer(1, 75).Subscribe(__ =>
         {
-            if (__oldValue <= liquidController.currentParticleCount.Value)
+            if (oldParticleCount <= liquidController.currentParticleCount.Value)
             {
                 Out.DOFade(0, 1).OnComplete(() =>
                 {
                     Out.Stop();
                     Out.volume = 1;
                 });
-            };
-            __oldValue = liquidController.currentParticleCount.Value;
+            }
+            oldParticleCount = liquidController.currentParticleCount.Value;
         }).AddTo(dis);
 
 
@@ -283,7 +283,7 @@ public class GameMode : MonoBehaviour
     void AddFruit(GameObject objPrefab, int num) //spawn тела
     {
         currentFruitCount++;
-        GameObject obj = Instantiate(objPrefab) as GameObject;
+        GameObject obj = Instantiate(objPrefab);
         obj.transform.SetParent(fruitTrans);
         obj.transform.localScale = Vector3.one; // выносим из Задника (Root)
         obj.transform.localPosition = Vector3.zero; // размещаем по левому центру (Root pos)
@@ -291,8 +291,8 @@ public class GameMode : MonoBehaviour
         LPBody lpBody = obj.GetComponent<LPBody>();
         lpBody.Initialise(liquidController.lpManager);
 
-        FruitParticle frutPart = obj.GetComponent<FruitParticle>();
-        frutPart.isGetCoin = liquidController.currentParticleCount.Value >= liquidController.maxParticle * 0.6f;
+        FruitParticle fruitPart = obj.GetComponent<FruitParticle>();
+        fruitPart.isGetCoin = liquidController.currentParticleCount.Value >= liquidController.maxParticle * 0.6f;
 
 
         Observable.Timer(TimeSpan.FromSeconds(2)).Subscribe(__ =>
@@ -302,9 +302,9 @@ public class GameMode : MonoBehaviour
                 if (Mathf.Abs(p.y) >= 13 || Mathf.Abs(p.x) >= 9)
                 {
                     currentFruitCount--;
-                    if (frutPart.isGetCoin)
+                    if (fruitPart.isGetCoin)
                     {
-                        game.COIN.Value += frutPart.coin;
+                        game.COIN.Value += fruitPart.coin;
                         game.dataSave.coin = game.COIN.Value;
                         isFruitEmpty = false;
                     }
