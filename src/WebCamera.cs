@@ -31,7 +31,7 @@ public class WebCamera : MonoBehaviour {
     /// <summary>
     /// Remembers the last chosen facing, so PlayCamera restarts with the same camera.
     /// </summary>
-    bool ifFrontCam = false;
+    bool isFrontCam = false;
 
     [HideInInspector]
     public bool isOneCam = true;
@@ -41,7 +41,7 @@ public class WebCamera : MonoBehaviour {
     /// access is granted or the component is disabled.
     /// </summary>
     CompositeDisposable disCam;
-    Coroutine wt;
+    Coroutine playAtEndOfFrame;
 
 
     private void Awake() {
@@ -71,7 +71,7 @@ public class WebCamera : MonoBehaviour {
                         cameraTexture.Stop();
 
                         cameraTexture.deviceName = device.name;
-                        ifFrontCam = isFront;
+                        isFrontCam = isFront;
 
                         cameraTexture.Play();
 
@@ -111,7 +111,7 @@ public class WebCamera : MonoBehaviour {
             if (cameraTexture != null) {
                 if (play && !cameraTexture.isPlaying) {
                     if (isOneCam == false) {
-                        SwitchCamera(ifFrontCam);
+                        SwitchCamera(isFrontCam);
                     } else {
                         cameraTexture.Play();
                     }
@@ -151,10 +151,10 @@ public class WebCamera : MonoBehaviour {
     void OnEnable() {
 
         disCam = new CompositeDisposable();
-        wt = StartCoroutine(Wt());
+        playAtEndOfFrame = StartCoroutine(PlayAtEndOfFrame());
 
     }
-    IEnumerator Wt() {
+    IEnumerator PlayAtEndOfFrame() {
         // Delays starting the camera until the end of the frame in which the component was
         // enabled.
         yield return new WaitForEndOfFrame();
@@ -168,7 +168,7 @@ public class WebCamera : MonoBehaviour {
     void OnDisable() {
         disCam.Clear();
 
-        StopCoroutine(wt);
+        StopCoroutine(playAtEndOfFrame);
 
         try {
             if (cameraTexture != null) {
@@ -189,17 +189,16 @@ public class WebCamera : MonoBehaviour {
         }
         // A feed reported at 90 degrees gets a z rotation of -90 so it stands upright; the front
         // camera is also turned 180 degrees about y to undo the mirroring.
-        var rotationTimes = cameraTexture.videoRotationAngle;
+        var rotationAngle = cameraTexture.videoRotationAngle;
 
         // 逆回転
-        var flipRotationDegree = -rotationTimes;
+        var flipRotationDegree = -rotationAngle;
 
         // 画像のサイズやy軸上下逆さま回転を補正し、進行方向に直立させる
-        rectTransform.localEulerAngles = new Vector3(0f, ifFrontCam ? 180f : 0f, flipRotationDegree);
+        rectTransform.localEulerAngles = new Vector3(0f, isFrontCam ? 180f : 0f, flipRotationDegree);
 
         // For a 1280 by 720 feed, the fitter receives 1.78.
-        float ratio = (float)cameraTexture.width / (float)cameraTexture.height;
-        aspectRatioFitter.aspectRatio = ratio;
+        aspectRatioFitter.aspectRatio = (float)cameraTexture.width / cameraTexture.height;
 
 
     }
