@@ -24,7 +24,7 @@ public class CustomShapeButton : MonoBehaviour, ICanvasRaycastFilter
         * Вычислить позицию нажатия внутри прямоугольника текущего рект трансфома.
         * Потом скорректировать это значение относительно опорной точки рект трансформа
         */
-        RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)this.transform, sp, eventCamera, out point);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, sp, eventCamera, out point);
 
         /*
         * Как это работает:

@@ -9,11 +9,11 @@ public class IxbeVel : MonoBehaviour
     // находим дочерний объект по имени в том числе среди отключенных
     public static GameObject findChildObj(Transform trans, string name)
     {
-        Transform godChild = (from s in trans.GetComponentsInChildren<Transform>(true)
+        Transform child = (from s in trans.GetComponentsInChildren<Transform>(true)
                               where s.name == name
                               select s).FirstOrDefault();
 
-        return godChild ? godChild.gameObject : null;
+        return child ? child.gameObject : null;
     }
 
     // парсим строку согласно сепаратору

@@ -53,9 +53,7 @@ public class PlayerPrefsSerializer
         MemoryStream ms = new MemoryStream(System.Convert.FromBase64String(data));
 
         // Deserialize the object
-        T obj = (T)bf.Deserialize(ms);
-
-        return obj;
+        return (T)bf.Deserialize(ms);
     }
 
     /*

@@ -66,8 +66,6 @@ public class Share : MonoBehaviour {
 	IEnumerator Save(string path,Texture2D texture, string filename) {
 		yield return new WaitForEndOfFrame ();
 
-		byte[] bytes = texture.EncodeToPNG();
-
 		SaveImageToGallery (texture,filename,path);
 		Destroy (texture);
 		GetComponent<AndroidExtras> ().showToast (LanguageController.GetString ("saved"));
@@ -80,8 +78,7 @@ public class Share : MonoBehaviour {
 		using (var contentResolver = Activity.Call<AndroidJavaObject>("getContentResolver"))
 		{
 			var imageBitmap = Texture2DToAndroidBitmap(texture2D);
-			var imageUrlString = mediaClass.CallStatic<string>("insertImage", contentResolver, imageBitmap, title, description);
-			return imageUrlString;
+			return mediaClass.CallStatic<string>("insertImage", contentResolver, imageBitmap, title, description);
 		}
 	}
 

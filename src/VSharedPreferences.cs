@@ -14,7 +14,6 @@ public class VSharedPreferences : MonoBehaviour
 
     public string getPreferences(string key)
     {
-        string fromSh = clazz.CallStatic<string>("getVar", activity, key);
-        return fromSh;
+        return clazz.CallStatic<string>("getVar", activity, key);
     }
 }
