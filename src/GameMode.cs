@@ -168,8 +168,7 @@ public class GameMode : MonoBehaviour
         {
             whyText.enabled = b;
         }).AddTo(dis);
-        var fr = liquidController.currentParticleCount.Pairwise();
-        fr.Subscribe(x =>
+        liquidController.currentParticleCount.Pairwise().Subscribe(x =>
         {
             foreach (var _particle in fruitTrans.GetComponentsInChildren<FruitParticle>())
             {

@@ -60,11 +60,11 @@ public class LiquidController : MonoBehaviour {
 					return;
 				}
 				//Кол-во частиц на сцене
-				int currentParticleCount_ = 0;
+				int particleCount = 0;
 				foreach (LPParticleSystem particleSystem in lpManager.ParticleSystems) {
-					currentParticleCount_ += particleSystem.Particles.Count;
+					particleCount += particleSystem.Particles.Count;
 				}
-				currentParticleCount.Value = currentParticleCount_;
+				currentParticleCount.Value = particleCount;
 
 			})
 			.AddTo(dis);
